@@ -30,11 +30,10 @@ public static class Program
         body.Hit();
         body.controller.AddSouls(1);
         body.Print("Sacrifice hit and kill in the form");
-        body.skills.special.skillDef = body.skills.special.baseSkill;
-        body.Tick();
-        body.Print("Special back on its base skill, SacrificeIdle tick");
         body.EndForm();
         body.Print("form ended");
+        body.Tick();
+        body.Print("SacrificeIdle tick");
     }
 }
 
@@ -91,9 +90,11 @@ public class AcolyteBody
         new SacrificeIdle { outer = machine }.FixedUpdate();
     }
 
+    // The form ends and the Special slot returns to its base skill.
     public void EndForm()
     {
         activation.OnExit();
+        skills.special.skillDef = skills.special.baseSkill;
     }
 
     public void Print(string step)

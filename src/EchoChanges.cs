@@ -181,9 +181,8 @@ namespace AcolyteBetterEcho
                 return;
             }
 
+            // A pending Special reset is kept: the slot returns to its base skill after the form ends.
             var state = GetState(controller);
-            // Any reset still pending is dropped once the form ends.
-            state.pendingSpecialReset = false;
 
             // Souls are banked only on the server, so clients have nothing to grant.
             if (!NetworkServer.active)

@@ -40,7 +40,7 @@ public class PluginTests
     }
 
     [Fact]
-    public void EchoActivationResetsThreeSkillsAndTheSpecialOnceBackOnItsBaseSkill()
+    public void EchoActivationResetsThreeSkillsAndTheSpecialOnceBackOnItsBaseSkillAfterTheForm()
     {
         var body = new AcolyteBody();
         body.Activate();
@@ -49,7 +49,7 @@ public class PluginTests
         body.Tick();
         Assert.Equal(8, body.skills.special.cooldownRemaining);
 
-        body.skills.special.skillDef = body.skills.special.baseSkill;
+        body.EndForm();
         body.Tick();
         Assert.Equal(0, body.skills.special.cooldownRemaining);
     }
@@ -110,13 +110,6 @@ public class PluginTests
         thirdSkill.skills.special.skillDef = thirdSkill.skills.special.baseSkill;
         thirdSkill.Tick();
         Assert.Equal(8, thirdSkill.skills.special.cooldownRemaining);
-
-        var formEnded = new AcolyteBody();
-        formEnded.Activate();
-        formEnded.EndForm();
-        formEnded.skills.special.skillDef = formEnded.skills.special.baseSkill;
-        formEnded.Tick();
-        Assert.Equal(8, formEnded.skills.special.cooldownRemaining);
     }
 
     [Fact]

@@ -133,21 +133,21 @@ namespace AcolyteBetterEcho
         {
             // Example: 12 gives count % 100 = 12, which falls in 11 to 14, so the many-form is
             // used. For 22, count % 100 is 22, and count % 10 = 2 selects the few-form.
-            int ones = count % 100;
-            int teens = count % 10;
+            int lastTwoDigits = count % 100;
+            int lastDigit = count % 10;
 
-            if (ones >= 11 && ones <= 14)
+            if (lastTwoDigits >= 11 && lastTwoDigits <= 14)
             {
                 return "зарядов";
             }
             // Example: a count of 1 or 21, but not 11, takes the singular.
-            if (teens == 1)
+            if (lastDigit == 1)
             {
                 return "заряд";
             }
             // Counts ending in 2 to 4 use the few-form. All other endings fall through to the
             // many-form.
-            if (teens >= 2 && teens <= 4)
+            if (lastDigit >= 2 && lastDigit <= 4)
             {
                 return "заряда";
             }
